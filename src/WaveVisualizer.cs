@@ -505,5 +505,14 @@ public class WaveVisualizer : MonoBehaviour
 
 	public void Update () 
     {
+        // The main beam is driven by its caller; only the residual copies run themselves.
+        if (m_IsResidualLaser)
+        {
+            UpdateDisplayResidual(m_ResidualWaveData);
+        }
+        else if (m_IsJustResidualLaser && m_ReduceOverTimeIfREsidual)
+        {
+            UpdateDisplaySimple(m_ResidualWaveData, true);
+        }
 	}
 }
