@@ -244,6 +244,7 @@ namespace UnityEngine
             m_Coroutines.Clear();
             m_ToDestroy.Clear();
             Input.m_Held.Clear();
+            Input.NextFrame();
         }
     }
 
