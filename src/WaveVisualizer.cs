@@ -338,7 +338,7 @@ public class WaveVisualizer : MonoBehaviour
             }
             if (StopOn)
             {
-                i = i2 + 1;
+                i = (i2 + m_StartX >= this.m_MaxX) ? i2 : i2 + 1;
                 this.m_LineRenderer.numPositions = i;
                 this.m_CurElementCount = this.m_LineRenderer.numPositions;
             }
@@ -459,7 +459,6 @@ public class WaveVisualizer : MonoBehaviour
             {
 
                 SimpleFinish = false;
-                IToDestroy++;
                 foreach (Collider2D c in HitColls)
                 {
                     if (c.gameObject.layer == 10)
@@ -481,7 +480,7 @@ public class WaveVisualizer : MonoBehaviour
                     var toadd = Instantiate(gameObject);
                     toadd.GetComponent<WaveVisualizer>().m_ResidualWaveData = new WaveData(wave);
                     toadd.GetComponent<WaveVisualizer>().m_IsResidualLaser = true;
-                    toadd.GetComponent<WaveVisualizer>().m_StartX = i2 + 1;
+                    toadd.GetComponent<WaveVisualizer>().m_StartX = m_StartX + i2 + 1;
                     toadd.GetComponent<WaveVisualizer>().m_LineRenderer.numPositions = this.m_LineRenderer.numPositions - (i2 + 1);
                     toadd.GetComponent<WaveVisualizer>().UpdateDisplay(toadd.GetComponent<WaveVisualizer>().m_ResidualWaveData);
 

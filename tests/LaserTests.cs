@@ -98,6 +98,23 @@ public class LaserTests : Scene
     }
 
     [Fact]
+    public void UpdateDisplaySplitsOffTheBeamElevenClearPointsPastABlockerFromItsPlaceAlongTheWave()
+    {
+        var Laser = AddLaser();
+        Laser.m_StartX = 2;
+        // The blocker touches the second point, at x = 0.5 x (1 + 2).
+        AddCircle(1.5f, 0, 0.1f, 10);
+        PlayerLoop.RunFrame(0.5f);
+        Laser.UpdateDisplay(new WaveData(0, 1));
+
+        Assert.Equal(2, Laser.m_LineRenderer.numPositions);
+        // The split-off beam starts at element 2 + 13, and slides on by 750 x 0.5 elements at once.
+        var Split = Object.FindObjectsOfType<WaveVisualizer>()[1];
+        Assert.True(Split.m_IsResidualLaser);
+        Assert.Equal(2 + 13 + 0.5f * 750, Split.m_StartX);
+    }
+
+    [Fact]
     public void AResidualCopyMovesOnThroughUpdateAndDestroysItselfPastAllElements()
     {
         var Laser = AddLaser();
@@ -110,6 +127,9 @@ public class LaserTests : Scene
         // The tail moves on 20 x 0.125 x 2 = 5 elements a frame.
         PlayerLoop.RunFrame(0.125f);
         Assert.Equal(new Vector3(2.5f, 0, 0), Laser.m_LineRenderer.GetPosition(0));
+        // The head has moved on to element 21.25, so the points from 17 + 5 on are cut off.
+        Assert.Equal(17, Laser.m_LineRenderer.numPositions);
+        Assert.Equal(new Vector3(10.5f, 0, 0), Laser.m_LineRenderer.GetPosition(16));
         Assert.False(Laser.m_LineRenderer.enabled);
         PlayerLoop.RunFrame(0.125f);
         Assert.Equal(new Vector3(5, 0, 0), Laser.m_LineRenderer.GetPosition(0));
