@@ -25,7 +25,7 @@ public class TopDownControler : MonoBehaviour
     }
 
 
-    private float _PRevX;
+    private float _PrevX;
     void ManageMove()
     {
         float XAxis = XCI.GetAxis(XboxAxis.LeftStickX, m_Controller);
@@ -79,7 +79,7 @@ public class TopDownControler : MonoBehaviour
         }
         else if (XAxis >= 0.1f)
         {
-            if (_PRevX < 0.1f)
+            if (_PrevX < 0.1f)
             {
                 this.m_PlayerDisplayAnimator.SetTrigger("GoForward");
                 this.m_PlayerDisplayAnimator.SetBool("IsIdle", false);
@@ -88,7 +88,7 @@ public class TopDownControler : MonoBehaviour
         }
         else if(XAxis <= -0.1f)
         {
-            if (_PRevX > -0.1f)
+            if (_PrevX > -0.1f)
             {
                 this.m_PlayerDisplayAnimator.SetTrigger("GoBackward");
                 this.m_PlayerDisplayAnimator.SetBool("IsIdle", false);
@@ -97,7 +97,7 @@ public class TopDownControler : MonoBehaviour
         }
         // Stored after the keyboard override, so a keyboard frame leaves the previous X at -1, 0
         // or 1 for the next edge test.
-        _PRevX = XAxis;
+        _PrevX = XAxis;
 
 
 
