@@ -21,7 +21,6 @@ public class TopDownControler : MonoBehaviour
     void Awake()
     {
         m_RigidBody = GetComponent<Rigidbody2D>();
-        var truec = m_Speed;
     }
 
 
@@ -31,8 +30,6 @@ public class TopDownControler : MonoBehaviour
         float XAxis = XCI.GetAxis(XboxAxis.LeftStickX, m_Controller);
         float YAxis = XCI.GetAxis(XboxAxis.LeftStickY, m_Controller);
 
-        bool KeyboardMove = false;
-        bool LaunchNewAxis = false;
         var TotMove = Mathf.Abs(XAxis) + Mathf.Abs(YAxis);
         if (TotMove < 0.1f)
         {
@@ -83,7 +80,6 @@ public class TopDownControler : MonoBehaviour
             {
                 this.m_PlayerDisplayAnimator.SetTrigger("GoForward");
                 this.m_PlayerDisplayAnimator.SetBool("IsIdle", false);
-                LaunchNewAxis = true;
             }
         }
         else if(XAxis <= -0.1f)
@@ -92,7 +88,6 @@ public class TopDownControler : MonoBehaviour
             {
                 this.m_PlayerDisplayAnimator.SetTrigger("GoBackward");
                 this.m_PlayerDisplayAnimator.SetBool("IsIdle", false);
-                LaunchNewAxis = true;
             }
         }
         // Stored after the keyboard override, so a keyboard frame leaves the previous X at -1, 0

@@ -199,7 +199,6 @@ public class WaveVisualizer : MonoBehaviour
         }
         bool StopOn = false;
         int i = 0;
-        int _PrevElem = this.m_LineRenderer.numPositions;
         // Moving the start forward shortens the allowed length by the same number of elements.
         this.m_TrueMaxElement = m_MaxElements - (int)m_StartX;
 
@@ -398,7 +397,6 @@ public class WaveVisualizer : MonoBehaviour
 
     public void UpdateDisplay(WaveData wave)
     {
-        bool StopOn = false;
         bool SimpleFinish = true;
         int i = 0;
         int IToDestroy = 0;
