@@ -104,8 +104,8 @@ public class WaveVisualizer : MonoBehaviour
         Instantiate(m_LaserSound);
         // Clones this whole object as a short-lived residual copy that only fades and then
         // destroys itself.
-        var ToReturn = Instantiate(gameObject);
-        var Comp = ToReturn.GetComponent<WaveVisualizer>();
+        var ResidualObject = Instantiate(gameObject);
+        var Comp = ResidualObject.GetComponent<WaveVisualizer>();
         Comp.m_ResidualWaveData = new WaveData(m_CurData);
         Comp.m_IsJustResidualLaser = true;
         Comp.UpdateDisplaySimple(Comp.m_ResidualWaveData,false);
@@ -350,8 +350,8 @@ public class WaveVisualizer : MonoBehaviour
     /// </summary>
     void GenerateWaveFromPos(int startIndex, WaveData wave, int MaxElem)
     {
-        var ToReturn = Instantiate(gameObject);
-        var Comp = ToReturn.GetComponent<WaveVisualizer>();
+        var ResidualObject = Instantiate(gameObject);
+        var Comp = ResidualObject.GetComponent<WaveVisualizer>();
         Comp.m_ResidualWaveData = new WaveData(wave);
         Comp.m_IsResidualLaser = true;
         Comp.m_StartX = startIndex;
